@@ -9,6 +9,8 @@ namespace ZenneLia
             Console.WriteLine("Please don't close this windows....");
             Console.WriteLine("updating folder path in  files....");
             Console.WriteLine("....");
+            InstallHelper.UpdateFileforStartUP();
+
             // The shortcuts are created first because both copy steps read the .lnk files they
             // produce.
             InstallHelper.CreateShotCutFiles();

@@ -1,0 +1,4 @@
+@echo off
+cd /d "%~dp0"
+CyleNo.exe
+ScannerUIEnablerStop.exe

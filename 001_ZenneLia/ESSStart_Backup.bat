@@ -1,0 +1,3 @@
+@echo off
+cd /d "@@INSTALLDIR@@"
+start "" "@@INSTALLDIR@@\ScannerUIEnabler.exe"
