@@ -164,14 +164,14 @@ void SwitchToThisWindow(Window hWnd, int fAltTab)
     SetForegroundWindow(hWnd);
 }
 
-int SetWindowPos(Window hWnd, int hWndInsertAfter, int X, int Y, int cx, int cy, int uFlags)
+int BringWindowToTop(Window hWnd)
 {
     return display() && raise_window(hWnd);
 }
 
-int BringWindowToTop(Window hWnd)
+int SetWindowPos(Window hWnd, int hWndInsertAfter, int X, int Y, int cx, int cy, int uFlags)
 {
-    return display() && raise_window(hWnd);
+    return BringWindowToTop(hWnd);
 }
 
 /* The top-level window (a child of the root) that holds the input focus, else 0. */
