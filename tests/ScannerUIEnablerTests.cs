@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -45,6 +47,27 @@ namespace Tests
             {
                 enabler.Kill();
                 windows.Kill();
+            }
+        }
+
+        [Fact]
+        public void AProcessThatCannotBeOpenedDoesNotStopTheNextOneFromBeingChecked()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Install.NewFolder());
+            Process exited = Process.Start("true");
+            exited.WaitForExit();
+            try
+            {
+                global::ScannerUIEnabler.ScannerUIEnabler.showWindowByProcess(
+                    new[] { exited, Process.GetCurrentProcess() }, new HashSet<long>());
+                // Both command lines are looked up: reading the exited one's path fails, and under
+                // Mono so does every WMI query; each failure is logged.
+                Assert.Equal(2, File.ReadAllLines(LogHelper.logFileName).Count(l => l.Contains("Error in GetCommandLine Method")));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
             }
         }
 

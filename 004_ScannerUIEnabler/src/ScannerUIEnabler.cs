@@ -115,12 +115,13 @@ namespace ScannerUIEnabler
         /// </summary>
         static string GetCommandLine(Process process)
         {
-            // The result always starts with the executable path, even if the WMI query fails, so
-            // callers never get null here.
-            StringBuilder Sb = new StringBuilder(process.MainModule.FileName);
+            // The result starts with the executable path when it can be read; if that or the WMI
+            // query fails, the error is logged and callers still never get null here.
+            StringBuilder Sb = new StringBuilder();
 
             try
             {
+                Sb.Append(process.MainModule.FileName);
                 // Every appended part is followed by a space, so patterns match against "path
                 // cmdline ".
                 Sb.Append(" ");
