@@ -17,8 +17,11 @@ namespace CyleNo
                 // left running.
                 foreach (var process in Process.GetProcessesByName("java"))
                 {
-                    // Any exception here, such as denied module access, ends the whole search.
-                    string moduleName = process.MainModule.FileName;
+                    // A process whose module cannot be read, such as one with denied access, is
+                    // skipped and the search goes on.
+                    string moduleName;
+                    try { moduleName = process.MainModule.FileName; }
+                    catch (Exception) { continue; }
                 
                     if (moduleName.ToUpper().Contains(dirName.ToUpper()))
                     {
