@@ -11,9 +11,9 @@ namespace ScannerUIEnabler
         /// <summary>
         /// Used as the name of the single-instance mutex below.
         /// </summary>
-        static string appGuid = Assembly.GetExecutingAssembly().GetType().GUID.ToString();
+        static string appGuid = typeof(Program).GUID.ToString();
 
-        static string loggingEnabled = ConfigurationManager.AppSettings["loggingEnabled"];
+        static string loggingEnabled = ConfigurationManager.AppSettings["loggingEnabled"] ?? "false";
 
         [STAThread]
         public static void Main()

@@ -96,7 +96,7 @@ namespace ScannerUIEnabler
             int lParam
         );
 
-        static string loggingEnabled = ConfigurationManager.AppSettings["loggingEnabled"];
+        static string loggingEnabled = ConfigurationManager.AppSettings["loggingEnabled"] ?? "false";
 
         //This method gets the Text of a Window given its Handle
         static string GetText(IntPtr hWnd)
@@ -215,8 +215,9 @@ namespace ScannerUIEnabler
                         //Check if the Window title contains any of the string from the text file
                         foreach (string line in textlines)
                         {
-                            //Bring Window to the front if it contains the string in the text File using REGEX comparison
-                            if (Regex.IsMatch(node.title, line, RegexOptions.IgnoreCase))
+                            //Bring Window to the front if it contains the string in the text File using REGEX comparison;
+                            //a blank line would match every title, so it is skipped
+                            if (!string.IsNullOrWhiteSpace(line) && Regex.IsMatch(node.title, line, RegexOptions.IgnoreCase))
                             {
                                 // Handles are stored as 64-bit values, so the set works the same
                                 // in 32-bit and 64-bit processes.
@@ -297,22 +298,24 @@ namespace ScannerUIEnabler
             // deep.
             string query = string.Format("select * from win32_process where ParentProcessId={0}", process.Id);
             ObjectQuery objectQuery = new ObjectQuery(query);
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(objectQuery);
-            mos = searcher.Get();
-            foreach (ManagementObject mo in mos)
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(objectQuery))
+            using (mos = searcher.Get())
             {
-                try
+                foreach (ManagementObject mo in mos)
                 {
-                    // A row that cannot be converted is logged and skipped, so the rest of the
-                    // children are still returned.
-                    int childId = Convert.ToInt32(mo["ProcessId"].ToString());
-                    children.Add(childId);
-                }
-                catch (Exception e)
-                {
-                    if (loggingEnabled.Equals("true"))
-                        LogHelper.Instance.WriteToLogFile("ERROR", e.Message);
+                    try
+                    {
+                        // A row that cannot be converted is logged and skipped, so the rest of the
+                        // children are still returned.
+                        int childId = Convert.ToInt32(mo["ProcessId"].ToString());
+                        children.Add(childId);
+                    }
+                    catch (Exception e)
+                    {
+                        if (loggingEnabled.Equals("true"))
+                            LogHelper.Instance.WriteToLogFile("ERROR", e.Message);
 
+                    }
                 }
             }
             return children;
