@@ -180,16 +180,17 @@ namespace ZenneLia
 
         }
 
-        public static void ExecuteCommand()
+        public static bool ExecuteCommand()
         {
             try {
                 // A bare file name is opened by its file association, so the .bat is found
                 // relative to the current directory.
                 Process.Start(BrirotoStartFile);
+                return true;
             }
             catch (Exception ex) {
                 Console.WriteLine(ex.Message);
-
+                return false;
             }
         }
     }

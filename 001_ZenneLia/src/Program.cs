@@ -28,10 +28,9 @@ namespace ZenneLia
             Console.WriteLine("Installation complete....");
             Console.WriteLine("Starting service....");
 
-            // Any failure here is only printed, and the messages below are still shown.
-            InstallHelper.ExecuteCommand();
-
-            Console.WriteLine("Service started sucessfully....");
+            // A failure here is printed, and the service is then not reported as started.
+            if (InstallHelper.ExecuteCommand())
+                Console.WriteLine("Service started sucessfully....");
             Console.WriteLine("Thanks for installing Briroto Scanner Service ....");
             Console.WriteLine("Press any key to continue...");
             // Waiting for a key keeps the console window open so the output can be read.
