@@ -53,10 +53,10 @@ namespace Tests
         [Fact]
         public void AProcessThatCannotBeOpenedDoesNotStopTheNextOneFromBeingChecked()
         {
-            string cwd = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Install.NewFolder());
             Process exited = Process.Start("true");
             exited.WaitForExit();
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Install.NewFolder());
             try
             {
                 global::ScannerUIEnabler.ScannerUIEnabler.showWindowByProcess(
