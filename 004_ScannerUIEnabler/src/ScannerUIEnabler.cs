@@ -75,8 +75,7 @@ namespace ScannerUIEnabler
         static extern int GetCurrentThreadId();
 
         /// <summary>
-        /// Bit flags combine by OR: SWP_NOMOVE | SWP_NOSIZE is 0x0003, the value passed to
-        /// SetWindowPos below.
+        /// Arguments of SetWindowPos; the SWP_ flags combine by OR.
         /// </summary>
         private const int HWND_TOPMOST = -1;
         private const int HWND_TOP = 0;
@@ -194,7 +193,7 @@ namespace ScannerUIEnabler
                     //Retrieve the title of the window.
                     StringBuilder sb = new StringBuilder(255);
                     // The length passed is one more than the builder's capacity.
-                    int TextLength = GetWindowText(hWnd, sb, sb.Capacity + 1);
+                    GetWindowText(hWnd, sb, sb.Capacity + 1);
                     string title = sb.ToString();
                     //Check if the Handle belongs to a visible window
                     if (IsWindowVisible(hWnd) && !string.IsNullOrEmpty(title))
@@ -221,7 +220,7 @@ namespace ScannerUIEnabler
                             {
                                 // Handles are stored as 64-bit values, so the set works the same
                                 // in 32-bit and 64-bit processes.
-                                if (!handleSet.Contains(((IntPtr)node.handle).ToInt64()))
+                                if (!handleSet.Contains(node.handle.ToInt64()))
                                 {
                                     // Windows whose title matches "theAwtToolkitWindow" are
                                     // skipped even when a pattern matches them.
@@ -233,10 +232,10 @@ namespace ScannerUIEnabler
                                                 "Inside Show Window by file v3 by Process :" + node.handle.ToString());
 
                                         // Get thread id of the current window
-                                        int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)(IntPtr)IntPtr.Zero);
+                                        int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)IntPtr.Zero);
 
                                         // Get the thread iD of the window to be brought to foreground
-                                        int appThread = GetWindowThreadProcessId(node.handle, (int)(IntPtr)IntPtr.Zero);
+                                        int appThread = GetWindowThreadProcessId(node.handle, (int)IntPtr.Zero);
 
                                         // Check if the window is minimized
                                         if (IsIconic(node.handle))
@@ -254,9 +253,9 @@ namespace ScannerUIEnabler
                                         SetForegroundWindow(node.handle);
                                         SwitchToThisWindow(node.handle, true);
 
-                                        // Insert-after 0 is HWND_TOP and flags 3 keep position and
-                                        // size, so only the Z-order changes.
-                                        SetWindowPos(node.handle, 0, 0, 0, 0, 0, 3);
+                                        // SWP_NOMOVE | SWP_NOSIZE keep position and size, so only
+                                        // the Z-order changes.
+                                        SetWindowPos(node.handle, HWND_TOP, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE);
 
                                         // A handle is recorded only when BringWindowToTop
                                         // succeeds, so a failed window is tried again on the next
@@ -264,7 +263,7 @@ namespace ScannerUIEnabler
                                         if (BringWindowToTop(node.handle))
                                         {
                                             ShowWindow(node.handle, 5);
-                                            handleSet.Add(((IntPtr)node.handle).ToInt64());
+                                            handleSet.Add(node.handle.ToInt64());
                                         }
                                         // Detaching must always follow the attach above, or the
                                         // two threads keep sharing input state.
@@ -340,7 +339,7 @@ namespace ScannerUIEnabler
                         {
                             // Already-handled windows are skipped, which keeps repeated timer
                             // calls from refocusing the same window.
-                            if (!handleSet.Contains(((IntPtr)windowHandle).ToInt64()))
+                            if (!handleSet.Contains(windowHandle.ToInt64()))
                             {
                                 // Unlike the title-file path, this also requires the window to be
                                 // visible, since thread enumeration also returns hidden windows.
@@ -354,9 +353,9 @@ namespace ScannerUIEnabler
                                               "Inside Show Window by Process v1 by Process :" + windowHandle.ToString());
 
                                     // Get thread id of the current window
-                                    int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)(IntPtr)IntPtr.Zero);
+                                    int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)IntPtr.Zero);
                                     // Get the thread iD of the window to be brought to foreground
-                                    int appThread = GetWindowThreadProcessId(windowHandle, (int)(IntPtr)IntPtr.Zero);
+                                    int appThread = GetWindowThreadProcessId(windowHandle, (int)IntPtr.Zero);
 
                                     //Check if the window is minimized .. 
 
@@ -371,12 +370,12 @@ namespace ScannerUIEnabler
 
                                     SwitchToThisWindow(windowHandle, true);
 
-                                    SetWindowPos(windowHandle, 0, 0, 0, 0, 0, 3);
+                                    SetWindowPos(windowHandle, HWND_TOP, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE);
 
                                     if (BringWindowToTop(windowHandle))
                                     {
                                         ShowWindow(windowHandle, 5);
-                                        handleSet.Add(((IntPtr)windowHandle).ToInt64());
+                                        handleSet.Add(windowHandle.ToInt64());
                                     }
                                     AttachThreadInput(foreThread, appThread, false);
                                 }
@@ -391,7 +390,7 @@ namespace ScannerUIEnabler
                             // sequence as the parent's windows.
                             foreach (IntPtr windowHandle in EnumerateProcessWindowHandles(childProcessId))
                             {
-                                if (!handleSet.Contains(((IntPtr)windowHandle).ToInt64()))
+                                if (!handleSet.Contains(windowHandle.ToInt64()))
                                 {
                                     if (!Regex.IsMatch(GetText(windowHandle).Trim(), "theAwtToolkitWindow",
                                                            RegexOptions.IgnoreCase)
@@ -403,9 +402,9 @@ namespace ScannerUIEnabler
                                             "Inside Show Window by process threads v2 by Process :" + windowHandle);
 
                                         // Get thread id of the current window
-                                        int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)(IntPtr)IntPtr.Zero);
+                                        int foreThread = GetWindowThreadProcessId(GetForegroundWindow(), (int)IntPtr.Zero);
                                         // Get the thread iD of the window to be brought to foreground
-                                        int appThread = GetWindowThreadProcessId(windowHandle, (int)(IntPtr)IntPtr.Zero);
+                                        int appThread = GetWindowThreadProcessId(windowHandle, (int)IntPtr.Zero);
                                         //Check if the window is minimized .. 
 
                                         if (IsIconic(windowHandle))
@@ -417,12 +416,12 @@ namespace ScannerUIEnabler
 
                                         SetForegroundWindow(windowHandle);
                                         SwitchToThisWindow(windowHandle, true);
-                                        SetWindowPos(windowHandle, 0, 0, 0, 0, 0, 3);
+                                        SetWindowPos(windowHandle, HWND_TOP, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE);
 
                                         if (BringWindowToTop(windowHandle))
                                         {
                                             ShowWindow(windowHandle, 5);
-                                            handleSet.Add(((IntPtr)windowHandle).ToInt64());
+                                            handleSet.Add(windowHandle.ToInt64());
                                         }
                                         AttachThreadInput(foreThread, appThread, false);
                                     }
