@@ -16,7 +16,7 @@ namespace ScannerUIEnablerStop
                 {             
                     // Reading MainModule can throw for a process this one cannot inspect; the kill
                     // is then skipped and the catch prints the message.
-                    string targetDir = proc.MainModule.FileName;
+                    string targetFile = proc.MainModule.FileName;
                     proc.Kill();
                     Console.WriteLine("BrirotoScannerService stoped..");
                     // Only the first matching process is ended; if none runs, nothing is printed.

@@ -9,7 +9,6 @@ namespace CyleNo
         {
             try
             {
-                string dir = Directory.GetCurrentDirectory();
                 DirectoryInfo dirInfo = new DirectoryInfo(".");
                 string dirName = dirInfo.Name;
                 // Only java processes are checked; the first whose executable path contains the
